@@ -18,6 +18,7 @@ namespace Swiss.Tests
                 Assert.Matches("^([0-9A-F]{2}){8}$", encrypted);
                 Assert.Equal("Open {0}", cipher.Decrypt(encrypted));
                 Assert.NotEqual("Open {0}", cipher.Decrypt(encrypted, 4321));
+                Assert.Equal("Öffnen 打开 €", cipher.Decrypt(cipher.Encrypt("Öffnen 打开 €")));
 
                 byte[] data = { 0, 1, 127, 128, 255 };
                 byte[] result = null;

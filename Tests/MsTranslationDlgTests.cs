@@ -244,6 +244,24 @@ namespace Swiss.Tests
         }
 
         [Fact]
+        public void WithoutAKeyTheServiceIsNotAskedAndNoLanguageCanBeSet()
+        {
+            MsTranslationDlg.AccountKey = null;
+            typeof(MsTranslationDlg).GetProperty("AvailableLanguages").SetValue(null, null);
+            for (int open = 0; open < 2; open++)
+            {
+                Execute(new Texts(), "fr", d =>
+                {
+                    Assert.Empty(d.Selector.Items);
+                    d.Use.PerformClick();
+                    Assert.Equal("fr", MsTranslationDlg.UseLanguageCode);
+                    ((Button)d.Form.AcceptButton).PerformClick();
+                });
+            }
+            Assert.Equal(new[] { "fr:fr" }, MsTranslationDlg.TranslatedLanguages.Select(l => l.Key + ":" + l.Value));
+        }
+
+        [Fact]
         public void TranslatedLanguagesNamesTheSavedLanguages()
         {
             SaveProposals("fr");

@@ -2,6 +2,7 @@
 
 using System;
 using System.Diagnostics;
+using System.Text;
 
 namespace Swiss
 {
@@ -34,7 +35,7 @@ namespace Swiss
         /// Decrypt a string
         /// </summary>
         /// <param name="value">The string containing encrypted data
-        /// where each 2 chars form the hexadecimal value of each character</param>
+        /// where each 2 chars form the hexadecimal value of each UTF-8 byte</param>
         /// <returns>The decrypted string</returns>
         public string Decrypt(string value)
         {
@@ -56,13 +57,14 @@ namespace Swiss
             for (int i = 0; i < value.Length / 2; i++)
                 dataByteArray[i] = Convert.ToByte(value.Substring(i * 2, 2), 16);
 
-            string result = "";
+            byte[] result = new byte[dataByteArray.Length];
+            int n = 0;
             long salt = key;
             foreach (byte b in dataByteArray)
             {
-                result += DecryptChar(b, ref salt);
+                result[n++] = (byte)DecryptChar(b, ref salt);
             }
-            return result;
+            return Encoding.UTF8.GetString(result);
 
         }
 
@@ -128,9 +130,9 @@ namespace Swiss
             string result = "";
 
             long salt = key;
-            foreach (char ch in value)
+            foreach (byte ch in Encoding.UTF8.GetBytes(value))
             {
-                result += EncryptChar((byte)ch, ref salt);
+                result += EncryptChar(ch, ref salt);
             }
 
             return result;

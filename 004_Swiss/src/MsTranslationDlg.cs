@@ -229,9 +229,10 @@ namespace Swiss
                 System.Collections.Generic.Dictionary<string, string> d;
 
                 // If the dictionary of all languages is missing, add them.
-                if (AvailableLanguages == null || AvailableLanguages.Count == 0)
+                if ((AvailableLanguages == null || AvailableLanguages.Count == 0) && !(AccountKey is DummyAccountKey))
                 {
-                    // Filling the dictionary needs the translator service and a set AccountKey.
+                    // Filling the dictionary needs the translator service and a set AccountKey. It
+                    // is not asked once a dialog was opened without a key.
                     SetAvailableLanguages();
                 }
 
@@ -514,11 +515,12 @@ namespace Swiss
 
 
 
-            // With no key set the service is not queried. AddLocales then relies on
-            // AvailableLanguages having been filled by an earlier call.
-            if (AccountKey == null)
+            // With no key set the service is not queried, in this or a later dialog. AddLocales
+            // then uses AvailableLanguages as an earlier call left it, or empty.
+            if (AccountKey == null || AccountKey is DummyAccountKey)
             {
                 AccountKey = new DummyAccountKey();
+                AvailableLanguages = AvailableLanguages ?? new System.Collections.Generic.Dictionary<string, string>();
             }
             else
             {
@@ -922,6 +924,7 @@ namespace Swiss
             // UseBtn
             // 
             this.UseBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.UseBtn.Enabled = false;
             this.UseBtn.Location = new System.Drawing.Point(400, 11);
             this.UseBtn.Name = "UseBtn";
             this.UseBtn.Size = new System.Drawing.Size(102, 23);
