@@ -11,7 +11,7 @@ namespace Swiss
         #region Members
 
         // Objects
-        private SaltAndKeys SandKs = null;
+        private SaltAndKeys saltAndKeys = null;
 
         #endregion
 
@@ -19,12 +19,12 @@ namespace Swiss
 
         public EncryptIt(SaltAndKeys SaltnKeys)
         {
-            SandKs = new SaltAndKeys(SaltnKeys.CryptKey, SaltnKeys.C1, SaltnKeys.C2);
+            saltAndKeys = new SaltAndKeys(SaltnKeys.CryptKey, SaltnKeys.C1, SaltnKeys.C2);
         }
 
         public EncryptIt(int CryptKey, int C1, int C2)
         {
-            SandKs = new SaltAndKeys(CryptKey, C1, C2);
+            saltAndKeys = new SaltAndKeys(CryptKey, C1, C2);
         }
 
         #endregion
@@ -39,7 +39,7 @@ namespace Swiss
         /// <returns>The decrypted string</returns>
         public string Decrypt(string value)
         {
-            return Decrypt(value, SandKs.CryptKey);
+            return Decrypt(value, saltAndKeys.CryptKey);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Swiss
         /// <returns>The decryped string</returns>
         public string Decrypt(string value, int key)
         {
-            CheckSAltAndKeys();
+            CheckSaltAndKeys();
 
             // make the byte array representing the data
             byte[] dataByteArray = new byte[value.Length / 2];
@@ -75,7 +75,7 @@ namespace Swiss
         /// <param name="result">The resulting array of decrypted bytes</param>
         public void Decrypt(string value, ref byte[] result)
         {
-            Decrypt(value, SandKs.CryptKey, ref result);
+            Decrypt(value, saltAndKeys.CryptKey, ref result);
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Swiss
         /// <param name="result">The resulting array of decrypted bytes</param>
         public void Decrypt(string value, int key, ref byte[] result)
         {
-            CheckSAltAndKeys();
+            CheckSaltAndKeys();
 
             // make the byte array representing the data
             byte[] dataByteArray = new byte[value.Length / 2];
@@ -114,7 +114,7 @@ namespace Swiss
         /// <returns>The encrypted string</returns>
         public string Encrypt(string value)
         {
-            return Encrypt(value, SandKs.CryptKey);
+            return Encrypt(value, saltAndKeys.CryptKey);
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Swiss
         /// <returns>The encrypted string</returns>
         public string Encrypt(string value, int key)
         {
-            CheckSAltAndKeys();
+            CheckSaltAndKeys();
 
             string result = "";
 
@@ -141,7 +141,7 @@ namespace Swiss
         // Takes in a byte array and encrypts the it to a string
         public string Encrypt(byte[] value)
         {
-            return Encrypt(value, SandKs.CryptKey);
+            return Encrypt(value, saltAndKeys.CryptKey);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace Swiss
         /// <returns>The encrypted byte string</returns>
         public string Encrypt(byte[] value, int key)
         {
-            CheckSAltAndKeys();
+            CheckSaltAndKeys();
 
             string result = "";
             long salt = key;
@@ -164,11 +164,11 @@ namespace Swiss
             return result;
         }
 
-        internal void CheckSAltAndKeys()
+        internal void CheckSaltAndKeys()
         {
-            Debug.Assert(SandKs.CryptKey != 0, "CryptKey cannot be zero, please change this default value!");
-            Debug.Assert(SandKs.C1 != 0, "C1 cannot be zero, please change this default value!");
-            Debug.Assert(SandKs.C2 != 0, "C2 cannot be zero, please change this default value!");
+            Debug.Assert(saltAndKeys.CryptKey != 0, "CryptKey cannot be zero, please change this default value!");
+            Debug.Assert(saltAndKeys.C1 != 0, "C1 cannot be zero, please change this default value!");
+            Debug.Assert(saltAndKeys.C2 != 0, "C2 cannot be zero, please change this default value!");
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Swiss
         private char DecryptChar(byte ch, ref long salt)
         {
             char temp = (char)(((ulong)ch) ^ (ulong)(salt >> 8));
-            salt = (((long)ch + salt) * SandKs.C1 + SandKs.C2) % 65536;
+            salt = (((long)ch + salt) * saltAndKeys.C1 + saltAndKeys.C2) % 65536;
             return temp;
         }
 
@@ -204,9 +204,9 @@ namespace Swiss
         /// <returns>The encrypted byte in hexadecimal format</returns>
         private string EncryptChar(byte ch, ref long salt)
         {
-            byte encrypted_byte = (byte)(((ulong)ch) ^ (ulong)(salt >> 8));
-            salt = (((long)encrypted_byte + salt) * SandKs.C1 + SandKs.C2) % 65536;
-            return encrypted_byte.ToString("X2");
+            byte encryptedByte = (byte)(((ulong)ch) ^ (ulong)(salt >> 8));
+            salt = (((long)encryptedByte + salt) * saltAndKeys.C1 + saltAndKeys.C2) % 65536;
+            return encryptedByte.ToString("X2");
         }
 
         #endregion

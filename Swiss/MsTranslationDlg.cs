@@ -162,11 +162,11 @@ namespace Swiss
         private System.Windows.Forms.ToolStripMenuItem proposeTranslationToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem proposeAllToolStripMenuItem;
         private System.Windows.Forms.Button UseBtn;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label statusLabel;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private System.Windows.Forms.ToolStripMenuItem cancelToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem clearTranslationsToolStripMenuItem;
         private TextBox textBox;
         #endregion
 
@@ -576,7 +576,7 @@ namespace Swiss
             ActiveLanguage = TranslateTo;
 
             // Stays "none" when the code is not among the selector items.
-            label1.Text = "none";
+            statusLabel.Text = "none";
             foreach (var l in languageSelector.Items)
             {
                 LanguageComboBoxItem languageItem = (LanguageComboBoxItem)l;
@@ -588,11 +588,11 @@ namespace Swiss
                     // Check that MT works for this language
                     if (IsActiveLanguageSupported)
                     {
-                        label1.Text = languageItem.Value + " | Microsoft Translate available for: " +  ActiveLanguageName;
+                        statusLabel.Text = languageItem.Value + " | Microsoft Translate available for: " +  ActiveLanguageName;
                     }
                     else
                     {
-                        label1.Text = languageItem.Value + " | Microsoft Translate unavailable";
+                        statusLabel.Text = languageItem.Value + " | Microsoft Translate unavailable";
                     };
                     break;
                 }
@@ -791,11 +791,11 @@ namespace Swiss
             this.proposeTranslationToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.proposeAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.clearTranslationsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.cancelToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.UseBtn = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
+            this.statusLabel = new System.Windows.Forms.Label();
             this.contextMenuStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -877,7 +877,7 @@ namespace Swiss
             this.proposeTranslationToolStripMenuItem,
             this.proposeAllToolStripMenuItem,
             this.toolStripSeparator1,
-            this.toolStripMenuItem1,
+            this.clearTranslationsToolStripMenuItem,
             this.toolStripSeparator2,
             this.cancelToolStripMenuItem});
             this.contextMenuStrip1.Name = "contextMenuStrip1";
@@ -903,12 +903,12 @@ namespace Swiss
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             this.toolStripSeparator1.Size = new System.Drawing.Size(176, 6);
             // 
-            // toolStripMenuItem1
+            // clearTranslationsToolStripMenuItem
             // 
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(179, 22);
-            this.toolStripMenuItem1.Text = "Clear Translations";
-            this.toolStripMenuItem1.Click += new System.EventHandler(this.clearTranslationsMenuItem_Click);
+            this.clearTranslationsToolStripMenuItem.Name = "clearTranslationsToolStripMenuItem";
+            this.clearTranslationsToolStripMenuItem.Size = new System.Drawing.Size(179, 22);
+            this.clearTranslationsToolStripMenuItem.Text = "Clear Translations";
+            this.clearTranslationsToolStripMenuItem.Click += new System.EventHandler(this.clearTranslationsMenuItem_Click);
             // 
             // toolStripSeparator2
             // 
@@ -933,22 +933,22 @@ namespace Swiss
             this.UseBtn.UseVisualStyleBackColor = true;
             this.UseBtn.Click += new System.EventHandler(this.UseBtn_Click);
             // 
-            // label1
+            // statusLabel
             // 
-            this.label1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(13, 240);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(35, 13);
-            this.label1.TabIndex = 7;
-            this.label1.Text = "label1";
+            this.statusLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.statusLabel.AutoSize = true;
+            this.statusLabel.Location = new System.Drawing.Point(13, 240);
+            this.statusLabel.Name = "statusLabel";
+            this.statusLabel.Size = new System.Drawing.Size(35, 13);
+            this.statusLabel.TabIndex = 7;
+            this.statusLabel.Text = "label1";
             // 
             // MsTranslationDlg
             // 
             this.AcceptButton = this.OKBtn;
             this.CancelButton = this.CancelBtn;
             this.ClientSize = new System.Drawing.Size(510, 266);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.statusLabel);
             this.Controls.Add(this.TranslationView);
             this.Controls.Add(this.UseBtn);
             this.Controls.Add(this.languageSelector);
@@ -958,7 +958,7 @@ namespace Swiss
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Show;
             this.Text = "Translation";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MsTranslationDlg_FormClosing);
-            this.Shown += new System.EventHandler(this.TranslationDlg_Shown);
+            this.Shown += new System.EventHandler(this.MsTranslationDlg_Shown);
             this.contextMenuStrip1.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -1256,7 +1256,7 @@ namespace Swiss
         {
             HandleEndOfEdit();
         }
-        private void TranslationDlg_Shown(object sender, EventArgs e)
+        private void MsTranslationDlg_Shown(object sender, EventArgs e)
         {
             // With the list view as parent, the box's Location is relative to the list view, the
             // same space as the item bounds and column widths used to place it.

@@ -220,7 +220,7 @@ namespace Swiss.Tests
                 d.Menu("proposeTranslationToolStripMenuItem");
                 Assert.Equal(new[] { "", "[de] Save", "" }, d.Translated);
                 d.Menu("proposeAllToolStripMenuItem");
-                d.Menu("toolStripMenuItem1");
+                d.Menu("clearTranslationsToolStripMenuItem");
                 Assert.Equal(new[] { "", "", "" }, d.Translated);
                 ((Button)d.Form.CancelButton).PerformClick();
             });
