@@ -185,8 +185,8 @@ namespace Swiss
         /// <returns>The decrypted character</returns>
         private char DecryptChar(byte ch, ref long salt)
         {
-            char temp = (char)(((ulong)ch) ^ (ulong)(salt >> 8));
-            salt = (((long)ch + salt) * saltAndKeys.C1 + saltAndKeys.C2) % 65536;
+            char temp = (char)(ch ^ (salt >> 8));
+            salt = ((ch + salt) * saltAndKeys.C1 + saltAndKeys.C2) % 65536;
             return temp;
         }
 
@@ -204,8 +204,8 @@ namespace Swiss
         /// <returns>The encrypted byte in hexadecimal format</returns>
         private string EncryptChar(byte ch, ref long salt)
         {
-            byte encryptedByte = (byte)(((ulong)ch) ^ (ulong)(salt >> 8));
-            salt = (((long)encryptedByte + salt) * saltAndKeys.C1 + saltAndKeys.C2) % 65536;
+            byte encryptedByte = (byte)(ch ^ (salt >> 8));
+            salt = ((encryptedByte + salt) * saltAndKeys.C1 + saltAndKeys.C2) % 65536;
             return encryptedByte.ToString("X2");
         }
 

@@ -68,12 +68,10 @@ namespace Swiss
                 c.GetType().GetProperty("Text").SetValue(c, text, null);
                 Rectangle r = (Rectangle)c.GetType().GetProperty("Bounds").GetValue(c, null);
 
-                Rectangle change = new Rectangle(r.Left - old.Left,
-                                                 r.Top - old.Top,
-                                                 r.Width - old.Width,
-                                                 r.Height - old.Height);
-
-                return change;
+                return new Rectangle(r.Left - old.Left,
+                                     r.Top - old.Top,
+                                     r.Width - old.Width,
+                                     r.Height - old.Height);
             }
 
 
@@ -107,7 +105,6 @@ namespace Swiss
                         System.Diagnostics.Debug.WriteLine(string.Format("Translation property or field not found: {0}", Key));
                     }
                 }
-                return;
             }
         }
 
@@ -449,11 +446,10 @@ namespace Swiss
 
         private static string GetResourceFileName(string TranslateTo)
         {
-            string rwFile = Path.Combine(ResourcePath,
+            return Path.Combine(ResourcePath,
                 string.Format("{0}.{1}.resource",
                                Path.GetFileNameWithoutExtension(Application.ExecutablePath),
                                TranslateTo));
-            return rwFile;
         }
 
 
@@ -593,7 +589,7 @@ namespace Swiss
                     else
                     {
                         statusLabel.Text = languageItem.Value + " | Microsoft Translate unavailable";
-                    };
+                    }
                     break;
                 }
             }
@@ -1086,7 +1082,7 @@ namespace Swiss
             foreach (KeyValuePair<string, string> a in AvailableLanguages)
             {
                 // Dictionary Value is the display name and Key is the code.
-                languageSelector.Items.Add(new LanguageComboBoxItem((string)a.Value, a.Key));
+                languageSelector.Items.Add(new LanguageComboBoxItem(a.Value, a.Key));
             }
             languageSelector.Sorted = true;
         }
@@ -1234,17 +1230,14 @@ namespace Swiss
 
         private void textBox_KeyUp(object sender, KeyEventArgs e)
         {
-            // Keys.Escape, Keys.Enter not recognised as key codes for text input.
-
             switch (e.KeyValue)
             {
-                // KeyValue 13 is Enter and 27 is Escape.
-                case 13: // enter key
+                case (int)Keys.Enter:
                     HandleEndOfEdit();
                     e.Handled = true;
 
                     break;
-                case 27: // escape key
+                case (int)Keys.Escape:
                     // Clearing Tag first makes HandleEndOfEdit discard the typed text.
                     textBox.Tag = null;
                     HandleEndOfEdit();
@@ -1317,8 +1310,7 @@ namespace Swiss
             if (item == null) { return; }
 
             // Find matching column's left and right bounds.
-            int l = x,
-                lBoundary = 0,
+            int lBoundary = 0,
                 rBoundary = TranslationView.Columns[0].Width;
 
             int matchingColumn = -1;
@@ -1326,7 +1318,7 @@ namespace Swiss
             // strictly inside it. An x exactly on a border matches no column.
             for (int i = 1; i < TranslationView.Columns.Count; i++)
             {
-                if ((l > lBoundary) && (l < rBoundary))
+                if ((x > lBoundary) && (x < rBoundary))
                 {
                     matchingColumn = i - 1;
                     break;
@@ -1339,7 +1331,7 @@ namespace Swiss
             }
             // The loop never tests the last column, so it is tested here. Example: widths 100, 190
             // and 143 with x 350 end with bounds 290 and 433, giving column 2.
-            if (matchingColumn == -1 && l > lBoundary && l < rBoundary)
+            if (matchingColumn == -1 && x > lBoundary && x < rBoundary)
             {
                 matchingColumn = TranslationView.Columns.Count - 1;
             }

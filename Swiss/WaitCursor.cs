@@ -78,11 +78,11 @@ namespace Swiss
                 PropertyInfo valueProp = this.fControl.GetType().GetProperty("Enabled");
                 if (valueProp != null)
                 {
-                    valueProp.SetValue(this.fControl, (object)this.fEnable, new object[0]);
+                    valueProp.SetValue(this.fControl, this.fEnable, new object[0]);
                     this.fControl.Update();
                     // Clearing the field makes a second Dispose call skip the control and leave
                     // its current state alone.
-                    this.fControl = (Control) null;
+                    this.fControl = null;
                 }
             }
         }
