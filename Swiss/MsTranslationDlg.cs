@@ -25,7 +25,7 @@ namespace Swiss
 	public class MsTranslationDlg : System.Windows.Forms.Form, IDisposable
 	{
 
-        #region Class instance members
+        #region Translations class
 
         /// <summary>
         /// Public fields and properties hold the translatable texts; each member name is its
@@ -167,7 +167,7 @@ namespace Swiss
         private TextBox textBox;
         #endregion
 
-        #region Class equivalent of tool-side globals
+        #region Static properties
 
         /// <summary>
         /// Details of the availability of the MS Translator interface
@@ -275,7 +275,7 @@ namespace Swiss
 
         #endregion
 
-        #region Context instance members
+        #region Instance properties
 
         private bool IsActiveLanguageSupported
         {
